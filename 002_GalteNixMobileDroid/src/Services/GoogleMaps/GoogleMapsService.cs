@@ -1,0 +1,7 @@
+namespace GalteNix.Mobile.Droid.Services.GoogleMaps
+{
+    using GalteNix.Mobile.Services.GoogleMaps;
+    public partial class GoogleMapsService : IGoogleMapsService
+    {
+    }
+}
