@@ -8,6 +8,11 @@ using Microsoft.AppCenter.Crashes;
 using Plugin.Multilingual;
 using Plugin.Iconize;
 using Plugin.Iconize.Fonts;
+using GalteNix.Mobile.Repository;
+using GalteNix.Mobile.Repository.Reminders;
+using GalteNix.Mobile.Services.DrugPricing;
+using GalteNix.Mobile.Services.Location;
+using GalteNix.Mobile.Views;
 
 namespace GalteNix.Mobile
 {
@@ -39,6 +44,27 @@ namespace GalteNix.Mobile
                               typeof (Analytics), typeof (Crashes));
 
             await NavigationService.NavigateAsync("NavigationPage/MainPage");
+        }
+
+        /// <summary>
+        /// The pages reached by name and the shared services; the platform initializer registers
+        /// the reminder, message and maps services.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<MainPage>();
+            containerRegistry.RegisterForNavigation<LoadingPage>();
+            containerRegistry.RegisterForNavigation<PrescriptionSettingsPage>();
+            containerRegistry.RegisterForNavigation<PricePage>();
+            containerRegistry.RegisterForNavigation<DrugStoreDetailPage>();
+            containerRegistry.RegisterForNavigation<MapPage>();
+            containerRegistry.RegisterForNavigation<AddReminderPage>();
+
+            containerRegistry.RegisterSingleton<SyvoNixDatabase>();
+            containerRegistry.Register<IReminderRepository, ReminderRepository>();
+            containerRegistry.Register<ILocationService, LocationService>();
+            containerRegistry.Register<IDrugPricingService, DrugPricingService>();
         }
     }
 }

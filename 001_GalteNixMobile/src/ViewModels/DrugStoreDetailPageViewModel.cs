@@ -9,6 +9,7 @@ using GalteNix.Mobile.Models.PharmacyPricing.Response;
 using GalteNix.Mobile.Services.Location;
 using Xamarin.Essentials;
 using Location = Xamarin.Essentials.Location;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace GalteNix.Mobile.ViewModels
 {

@@ -6,12 +6,14 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using GalteNix.Mobile.Enums;
+using GalteNix.Mobile.Exceptions;
 using GalteNix.Mobile.Models.PharmacyPricing.Drugs;
 using GalteNix.Mobile.Models.PharmacyPricing.Request;
 using GalteNix.Mobile.Models.PharmacyPricing.Response;
 using GalteNix.Mobile.Models.PharmacyPricing.Response.DrugDetails;
 using GalteNix.Mobile.Services.DrugPricing;
 using Xamarin.Essentials;
+using Microsoft.AppCenter.Crashes;
 
 namespace GalteNix.Mobile.ViewModels
 {
@@ -82,6 +84,35 @@ namespace GalteNix.Mobile.ViewModels
                         Title = drugDetail.Name.Trim();
                         break;
                     }
+            }
+        }
+
+        /// <summary>
+        /// Runs the load that the LoadingType chose while busy; a failure is shown in an alert.
+        /// </summary>
+        private async void OnAppering()
+        {
+            IsBusy = true;
+            try
+            {
+                if (_loadingType == LoadingType.PrescriptionSettingsPage)
+                    await LoadPrescriptionSettings();
+                else
+                    await LoadPricings();
+            }
+            catch (ServiceException ex)
+            {
+                var header = ex is NotFoundException ? "No results found" : ex is NoConnectionException ? "Connection error" : "Unauthorized error";
+                await PageDialogService.DisplayAlertAsync(header, ex.Content, "OK");
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                await PageDialogService.DisplayAlertAsync("Internal Server Error", "An unknown error ocurred.", "OK");
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 

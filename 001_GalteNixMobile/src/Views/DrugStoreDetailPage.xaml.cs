@@ -6,7 +6,6 @@ namespace GalteNix.Mobile.Views {
     /// <summary>
     /// DrugStoreDetailPage
     /// </summary>
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/DrugStoreDetailPage.xaml")]
     public partial class DrugStoreDetailPage : global::Xamarin.Forms.ContentPage {
         public DrugStoreDetailPage() {
             // Loads the XAML, whose AutowireViewModel setting makes Prism attach this page's view

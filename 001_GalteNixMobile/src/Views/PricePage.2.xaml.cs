@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Plugin.Iconize;
-using GalteNix.Mobile.Services.Interface;
 using GalteNix.Mobile.ViewModels;
-using GalteNix.Mobile.Views.CustomView;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -15,24 +13,6 @@ namespace GalteNix.Mobile.Views
     public partial class PricePage : ContentPage
     {
         #region fields
-        #endregion
-
-        #region ctor
-
-        public PricePage()
-        {
-            // Any failure while loading the XAML is rethrown unchanged, so page creation still
-            // fails.
-            try
-            {
-                InitializeComponent();
-            }
-            catch (Exception ee)
-            {
-                throw;
-            }
-        }
-
         #endregion
 
         #region templates

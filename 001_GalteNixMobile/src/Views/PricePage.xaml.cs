@@ -20,6 +20,7 @@ namespace GalteNix.Mobile.Views
         public PricePage()
         {
             InitializeComponent();
+            drugPricingsList.ItemTemplate = new DataTemplate(CreatePharmacyPriceCell);
 
             if (Device.RuntimePlatform == Device.iOS)
             {

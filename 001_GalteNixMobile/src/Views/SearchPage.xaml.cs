@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading;
-using Prism.Logging;
 using GalteNix.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,10 @@
 using Android.Support.Design.Widget;
 using Android.Views;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ResolutionGroupName("GalteNix")]
+[assembly: ExportEffect(typeof(GalteNix.Mobile.Droid.Effects.NoShiftEffect), nameof(GalteNix.Mobile.Droid.Effects.NoShiftEffect))]
 
 namespace GalteNix.Mobile.Droid.Effects
 {

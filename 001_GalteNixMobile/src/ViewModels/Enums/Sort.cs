@@ -1,0 +1,9 @@
+namespace GalteNix.Mobile.ViewModels.Enums
+{
+    public enum Sort
+    {
+        Price,
+        Distance,
+        DrugStoreName
+    }
+}
