@@ -51,6 +51,12 @@ namespace GalteNix.Mobile.Tests
             return (TPage)Screen;
         }
 
+        protected TPage WaitFor<TPage>() where TPage : Page
+        {
+            Phone.RunUntil(() => Screen is TPage);
+            return (TPage)Screen;
+        }
+
         protected static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
             root.Descendants().OfType<T>().First(match ?? (element => true));
 
