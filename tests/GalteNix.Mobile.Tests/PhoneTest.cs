@@ -60,6 +60,12 @@ namespace GalteNix.Mobile.Tests
         protected static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
             root.Descendants().OfType<T>().First(match ?? (element => true));
 
+        protected static void TapRow(ListView list, object item)
+        {
+            var index = list.ItemsSource.Cast<object>().ToList().IndexOf(item);
+            list.NotifyRowTapped(index, list.TemplatedItems[index]);
+        }
+
         protected static void Tap(View view)
         {
             foreach (var recognizer in view.GestureRecognizers.OfType<TapGestureRecognizer>())

@@ -70,11 +70,5 @@ namespace GalteNix.Mobile.Tests
             searchBar.Text = zipCode;
             searchBar.OnSearchButtonPressed();
         }
-
-        protected static void TapRow(ListView list, object item)
-        {
-            var index = list.ItemsSource.Cast<object>().ToList().IndexOf(item);
-            list.NotifyRowTapped(index, list.TemplatedItems[index]);
-        }
     }
 }

@@ -26,9 +26,13 @@ namespace Android.App
         /// </summary>
         public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
         {
-            Phone.Alarms.RemoveAll(a => a.Operation == operation);
             var triggerAt = DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).LocalDateTime;
-            Phone.Alarms.Add(new Alarm(operation, triggerAt, TimeSpan.FromMilliseconds(intervalMillis)));
+            Phone.ChangeAlarms(alarms =>
+            {
+                alarms.RemoveAll(a => a.Operation == operation);
+                alarms.Add(new Alarm(operation, triggerAt, TimeSpan.FromMilliseconds(intervalMillis)));
+                return alarms;
+            });
             Phone.Post(Phone.FireDueAlarms);
         }
     }
@@ -52,7 +56,7 @@ namespace Android.App
         /// Returns the pending intent of that request code and receiver, with this intent's extras
         /// (UpdateCurrent), or cancels it and makes a new one (CancelCurrent).
         /// </summary>
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => Phone.ChangeAlarms(alarms =>
         {
             var existing = Phone.PendingIntents.FirstOrDefault(p => p.RequestCode == requestCode && p.Intent.ComponentType == intent.ComponentType);
             if (existing != null && flags.HasFlag(PendingIntentFlags.CancelCurrent))
@@ -68,16 +72,16 @@ namespace Android.App
             }
             existing.Intent = intent;
             return existing;
-        }
+        });
 
         /// <summary>
         /// Drops the pending intent and every alarm set with it.
         /// </summary>
-        public void Cancel()
+        public void Cancel() => Phone.ChangeAlarms(alarms =>
         {
             Phone.PendingIntents.Remove(this);
-            Phone.Alarms.RemoveAll(a => a.Operation == this);
-        }
+            return alarms.RemoveAll(a => a.Operation == this);
+        });
     }
 
     /// <summary>

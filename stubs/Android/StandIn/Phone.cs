@@ -20,6 +20,7 @@ namespace Android.StandIn
     public static class Phone
     {
         private static readonly XNamespace _android = "http://schemas.android.com/apk/res/android";
+        private static readonly List<Alarm> _alarms = new List<Alarm>();
         private static MainLooper _looper;
         private static TimeSpan _clockOffset;
         private static Assembly _app;
@@ -62,7 +63,17 @@ namespace Android.StandIn
 
         public static List<Toast> Toasts { get; } = new List<Toast>();
 
-        public static List<Alarm> Alarms { get; } = new List<Alarm>();
+        /// <summary>
+        /// The alarms set now; apps set and cancel them from any thread.
+        /// </summary>
+        public static IReadOnlyList<Alarm> Alarms
+        {
+            get
+            {
+                lock (_alarms)
+                    return _alarms.ToList();
+            }
+        }
 
         public static Context ApplicationContext { get; } = new Context();
 
@@ -86,7 +97,7 @@ namespace Android.StandIn
             _clockOffset = TimeSpan.Zero;
             LastKnownLocation = null;
             PermissionPromptAnswer = Permission.Denied;
-            foreach (var list in new System.Collections.IList[] { Alerts, StartedActivities, Notifications, Toasts, Alarms, PendingIntents })
+            foreach (var list in new System.Collections.IList[] { Alerts, StartedActivities, Notifications, Toasts, _alarms, PendingIntents })
                 list.Clear();
             AlertAnswers.Clear();
             GrantedPermissions.Clear();
@@ -114,8 +125,11 @@ namespace Android.StandIn
         /// </summary>
         public static void Reboot()
         {
-            Alarms.Clear();
-            PendingIntents.Clear();
+            lock (_alarms)
+            {
+                _alarms.Clear();
+                PendingIntents.Clear();
+            }
             if (!DeclaresPermission("android.permission.RECEIVE_BOOT_COMPLETED"))
                 return;
 
@@ -179,17 +193,31 @@ namespace Android.StandIn
         internal static void Deliver(Intent intent, Type receiverType) =>
             ((BroadcastReceiver)Activator.CreateInstance(receiverType)).OnReceive(ApplicationContext, intent);
 
+        /// <summary>
+        /// Runs <paramref name="change"/> on the alarms and pending intents, which apps change from
+        /// any thread.
+        /// </summary>
+        internal static T ChangeAlarms<T>(Func<List<Alarm>, T> change)
+        {
+            lock (_alarms)
+                return change(_alarms);
+        }
+
         internal static void FireDueAlarms()
         {
             Alarm due;
-            while ((due = Alarms.Where(a => a.TriggerAt <= Now).OrderBy(a => a.TriggerAt).FirstOrDefault()) != null)
-            {
-                if (due.Interval > TimeSpan.Zero)
-                    due.TriggerAt += due.Interval;
-                else
-                    Alarms.Remove(due);
+            while ((due = ChangeAlarms(alarms => NextDue(alarms))) != null)
                 Deliver(due.Operation.Intent, due.Operation.Intent.ComponentType);
-            }
+        }
+
+        private static Alarm NextDue(List<Alarm> alarms)
+        {
+            var due = alarms.Where(a => a.TriggerAt <= Now).OrderBy(a => a.TriggerAt).FirstOrDefault();
+            if (due != null && due.Interval > TimeSpan.Zero)
+                due.TriggerAt += due.Interval;
+            else if (due != null)
+                alarms.Remove(due);
+            return due;
         }
 
         /// <summary>

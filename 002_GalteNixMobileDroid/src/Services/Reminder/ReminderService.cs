@@ -26,8 +26,9 @@ namespace GalteNix.Mobile.Droid.Services.Reminder
             Calendar calendar = Calendar.Instance;
             // The first alarm is today at the creation time plus the interval, e.g. created 08:30,
             // every 6h 0m → 14:30. A past time fires immediately.
-            calendar.Set(CalendarField.HourOfDay, createdDateTime.AddHours(reminder.Hour).Hour);
-            calendar.Set(CalendarField.Minute, createdDateTime.AddMinutes(reminder.Minute).Minute);
+            DateTime firstAlarm = createdDateTime.AddHours(reminder.Hour).AddMinutes(reminder.Minute);
+            calendar.Set(CalendarField.HourOfDay, firstAlarm.Hour);
+            calendar.Set(CalendarField.Minute, firstAlarm.Minute);
             // For example, 6h 0m gives 360 minutes, or 21,600,000 ms between alarms.
             int intervalInMinutes = (reminder.Hour * 60) + (reminder.Minute);
 
