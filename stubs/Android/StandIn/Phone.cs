@@ -10,7 +10,6 @@ using System.Threading;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Widget;
 using Xamarin.Forms.Internals;
 using Permission = Android.Content.PM.Permission;
