@@ -17,20 +17,24 @@ namespace GalteNix.Mobile.Tests
     public abstract class PricingTest : PhoneTest
     {
         protected const string ApiKey = "test-key";
+        private readonly WebApplication _server;
 
         protected PricingTest()
         {
-            Server = PricingServerApp.Create(new[] { "--urls", "http://127.0.0.1:0", "--ApiKey", ApiKey });
-            Server.StartAsync().GetAwaiter().GetResult();
-            Preferences.Set(DrugPricingService.BaseAddressKey, Server.Urls.Single() + "/");
+            _server = PricingServerApp.Create(new[] { "--urls", "http://127.0.0.1:0", "--ApiKey", ApiKey });
+            _server.StartAsync().GetAwaiter().GetResult();
+            Preferences.Set(DrugPricingService.BaseAddressKey, _server.Urls.Single() + "/");
             Preferences.Set(DrugPricingService.ApiKeyKey, ApiKey);
         }
 
-        protected WebApplication Server { get; }
+        /// <summary>
+        /// Stops the server off the phone's main thread, whose queue does not run meanwhile.
+        /// </summary>
+        protected void StopServer() => System.Threading.Tasks.Task.Run(() => _server.StopAsync()).Wait();
 
         public override void Dispose()
         {
-            Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            _server.DisposeAsync().AsTask().GetAwaiter().GetResult();
             base.Dispose();
         }
 

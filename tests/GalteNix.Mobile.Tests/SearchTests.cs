@@ -54,7 +54,7 @@ namespace GalteNix.Mobile.Tests
             Preferences.Set(DrugPricingService.ApiKeyKey, ApiKey);
             searchBar.Text = "Zocor";
             Phone.RunUntil(() => viewModel.Suggestions.Contains("Zocor"));
-            System.Threading.Tasks.Task.Run(() => Server.StopAsync()).Wait();
+            StopServer();
             TapRow(Find<ListView>(search), viewModel.Suggestions.Single());
             WaitFor<LoadingPage>();
             Phone.RunUntil(() => Phone.Alerts.Any());
