@@ -9,7 +9,7 @@ using Xamarin.Forms;
 
 namespace Prism.Navigation
 {
-    public interface INavigationParameters : IEnumerable<KeyValuePair<string, object>>
+    public interface INavigationParameters
     {
         object this[string key] { get; }
 
