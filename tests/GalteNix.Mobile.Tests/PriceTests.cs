@@ -53,6 +53,12 @@ namespace GalteNix.Mobile.Tests
             Assert.Contains("tablet", labels);
             Assert.Contains("20 mg", labels);
             Assert.Contains("45.00", labels);
+
+            var split = OpenPrescriptionSettings("Prednisone").Descendants().OfType<Picker>().ToArray();
+            split[1].SelectedIndex = 1;
+            Assert.Empty(split[3].Items);
+            Find<Button>(Screen).SendClicked();
+            Phone.RunUntil(() => Phone.Alerts.Last().Message == "In order to proceed, please select the Quantity or enter manually");
         }
 
         [Fact]
@@ -88,6 +94,10 @@ namespace GalteNix.Mobile.Tests
             var unknown = FindPrices("Zocor", useLocation: true);
             Assert.True(ViewModelOf(unknown).IsZipCodeSearchVisible);
             Assert.Equal("It was not possible to get the device's location, you'll need to type a Zip Code.", Phone.Alerts.Last().Message);
+
+            Preferences.Set("asked_user_location", false);
+            Phone.LastKnownLocation = (0.5, -30.0);
+            Assert.True(ViewModelOf(FindPrices("Zocor", useLocation: true)).IsZipCodeSearchVisible);
         }
 
         [Fact]
@@ -138,6 +148,9 @@ namespace GalteNix.Mobile.Tests
         {
             Phone.LastKnownLocation = (25.7866, -80.1866);
             var prices = FindPrices("Lipitor", useLocation: true);
+            TapRow(Find<ListView>(prices), ViewModelOf(prices).DrugPricings.Single(price => price.Pharmacy == "Flagler Street Drugs"));
+            Assert.Contains(" 305-555-0102", LabelsOf(WaitFor<DrugStoreDetailPage>()));
+            ((NavigationPage)MainPage.CurrentPage).PopAsync();
             var bayside = ViewModelOf(prices).DrugPricings.Single(price => price.Pharmacy == "Bayside Pharmacy");
             TapRow(Find<ListView>(prices), bayside);
             var detail = WaitFor<DrugStoreDetailPage>();

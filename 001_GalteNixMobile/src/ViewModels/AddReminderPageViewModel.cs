@@ -111,8 +111,7 @@ namespace GalteNix.Mobile.ViewModels
                     return;
                 }
 
-                // Convert.ToInt32 throws on non-numeric text; that exception ends in the catch
-                // below and the reminder is not saved.
+                // The checks above let only whole numbers through, so Convert.ToInt32 succeeds.
                 var reminder = new Reminder(Name, Convert.ToInt32(Hour), Convert.ToInt32(Minute));
 
                 // Only an existing id turns this into an update; otherwise _action keeps its
@@ -233,7 +232,7 @@ namespace GalteNix.Mobile.ViewModels
         private bool IsHourValid()
         {
             // The upper bound 24 is inclusive, so "24" passes this check.
-            var isHourValid = Convert.ToInt32(Hour) >= 0 && !(Convert.ToInt32(Hour) > 24);
+            var isHourValid = int.TryParse(Hour, out var hour) && hour >= 0 && !(hour > 24);
             if (!isHourValid)
                 Errors.Add("The hour must be between 0 and 24");
             return isHourValid;
@@ -241,7 +240,7 @@ namespace GalteNix.Mobile.ViewModels
         private bool IsMinutesValid()
         {
             // The upper bound 60 is inclusive, so "60" passes this check.
-            var isMinutesValid = Convert.ToInt32(Minute) >= 0 && !(Convert.ToInt32(Minute) > 60);
+            var isMinutesValid = int.TryParse(Minute, out var minute) && minute >= 0 && !(minute > 60);
             if (!isMinutesValid)
                 Errors.Add("The minutes must be between 0 and 60");
             return isMinutesValid;

@@ -218,9 +218,12 @@ namespace GalteNix.Mobile.ViewModels
             }
 
             var placemarks = await Geocoding.GetPlacemarksAsync(_userLocation);
-            // Dashes are removed, e.g. "12345-6789" becomes "123456789"; a missing placemark gives
-            // null, which the caller treats as no zip.
-            return placemarks?.FirstOrDefault()?.PostalCode?.Replace("-", "");
+            // Dashes are removed, e.g. "12345-6789" becomes "123456789"; with no placemark or
+            // postal code the user is sent to zip entry.
+            var zipCode = placemarks?.FirstOrDefault()?.PostalCode?.Replace("-", "");
+            if (string.IsNullOrWhiteSpace(zipCode))
+                await NavigateToPricePageAsync(null, true);
+            return zipCode;
         }
     }
 }

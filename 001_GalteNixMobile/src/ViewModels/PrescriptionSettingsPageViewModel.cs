@@ -259,7 +259,8 @@ namespace GalteNix.Mobile.ViewModels
 		{
 			try
 			{
-				SelectedQuantityValue = Quantities[SelectedQuantityIndex];
+				// A dosage form with no quantities clears the quantity, so none from another form is sent on.
+				SelectedQuantityValue = Quantities.ElementAtOrDefault(SelectedQuantityIndex) ?? new Quantity();
 				_selectedDrugDetail.Quantity.ClaimId = SelectedQuantityValue.ClaimId;
 				_selectedDrugDetail.Quantity.Value = SelectedQuantityValue.Value;
 
@@ -282,12 +283,12 @@ namespace GalteNix.Mobile.ViewModels
 			try
 			{
 				// Falls back to every package size of the selected detail when the filtered list
-				// is empty.
-				var packageQuantities = PackageQuantities.Any() ?
+				// is empty but the dosage form has quantities; else no package size is chosen.
+				var packageQuantities = PackageQuantities.Any() || !Quantities.Any() ?
 					PackageQuantities.ToList() :
 					_drugDetails[SelectedNameIndex].PackageQuantities.ToList();
 
-				SelectedPackageValue = packageQuantities[SelectedPackageIndex];
+				SelectedPackageValue = packageQuantities.ElementAtOrDefault(SelectedPackageIndex) ?? new Packagequantity();
 
 				_selectedDrugDetail.PackageQuantity.ClaimId = SelectedPackageValue.ClaimId;
 				_selectedDrugDetail.PackageQuantity.Value = SelectedPackageValue.Value;				

@@ -336,16 +336,16 @@ namespace GalteNix.Mobile.ViewModels
 
         /// <summary>
         /// Numbers that already contain a dash are returned unchanged, so formatting the same item
-        /// twice does nothing. Null or blank is formatted as 0. Other text is parsed as a double,
-        /// with digits laid out 3-3-4 after a leading space: "5551234567" gives " 555-123-4567".
-        /// Text that is not a number and has no dash makes double.Parse throw.
+        /// twice does nothing. Other text keeps its digits only, and with none is formatted as 0.
+        /// The digits are laid out 3-3-4 after a leading space: "(555) 123 4567" gives " 555-123-4567".
         /// </summary>
         private string FormatDrugStorePhone(string drugStorePhone)
         {
             if (drugStorePhone != null && drugStorePhone.Contains("-"))
                 return drugStorePhone;
 
-            var phoneNumber = string.IsNullOrWhiteSpace(drugStorePhone) ? "0" : drugStorePhone;
+            var digits = new string((drugStorePhone ?? string.Empty).Where(char.IsDigit).ToArray());
+            var phoneNumber = string.IsNullOrWhiteSpace(digits) ? "0" : digits;
 
             return string.Format("{0: ###-###-####}", double.Parse(phoneNumber));
         }

@@ -159,6 +159,7 @@ namespace GalteNix.Mobile.ViewModels
                 // Unexpected errors are reported to App Center.
                 Crashes.TrackError(ex);
                 AlertMessageHeader = "Internal Server Error";
+                AlertMessageBody = string.Empty;
                 MedicinesCount = "Error";
                 IconLabel = "fas-exclamation-triangle";
                 ShowAlertMessages(true);
