@@ -25,7 +25,7 @@ namespace GalteNix.Mobile.Droid {
 		}
 		
 		/// <summary>
-		///  The styleable arrays, assigned in Resource.2.designer.cs.
+		///  The styleable arrays, assigned in Resource.Styleable.designer.cs.
 		/// </summary>
 		public partial class Styleable {
 			
