@@ -104,7 +104,7 @@ namespace GalteNix.Mobile.ViewModels
                     // All validation errors are joined one per line into a single warning.
                     Errors.ToList().ForEach(v => 
                     {
-                        message += $"{v.ToString()} {Environment.NewLine}";
+                        message += $"{v} {Environment.NewLine}";
                     } );
 
                     await PageDialogService.DisplayAlertAsync("Warning", message, "OK");
@@ -220,14 +220,12 @@ namespace GalteNix.Mobile.ViewModels
         /// </summary>
         private bool IsTimeValid()
         {
-            var isValid = true;
-
             Errors.Clear();
             AdjustTimeValue();
 
             // The non-short-circuit & runs both checks so the hour and minute errors can both be
             // listed.
-            return isValid &= IsHourValid() & IsMinutesValid();
+            return IsHourValid() & IsMinutesValid();
         }
         private bool IsHourValid()
         {

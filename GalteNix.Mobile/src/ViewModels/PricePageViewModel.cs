@@ -137,7 +137,7 @@ namespace GalteNix.Mobile.ViewModels
                 if (parameters[nameof(DrugPricings)] is System.Collections.Generic.List<DrugPricing> drugPricings)
                 {
                     DrugPricings = new ObservableRangeCollection<DrugPricing>(drugPricings);
-                    DrugsCount = $"{DrugPricings.Count.ToString()} drug store(s) nearby";
+                    DrugsCount = $"{DrugPricings.Count} drug store(s) nearby";
                     IconLabel = "fas-prescription";
                     IsAlertMessageVisible = false;
                     IsHeaderVisible = true;
@@ -247,29 +247,29 @@ namespace GalteNix.Mobile.ViewModels
                 DrugsCount = $"{DrugPricings.Count} drug stores nearby";
                 IconLabel = "fas-prescription";
             }
-            catch (Exception ex) when (ex is NotFoundException)
+            catch (NotFoundException ex)
             {
                 AlertMessageHeader = "No medicines found";
                 DrugsCount = $"{DrugPricings.Count} medicine(s) found";
                 IconLabel = "fas-pills";
-                AlertMessageBody = ((NotFoundException)ex).Content;
+                AlertMessageBody = ex.Content;
                 DrugPricings.Clear();
                 ShowAlertMessages(true);
             }
-            catch (Exception ex) when (ex is NoConnectionException)
+            catch (NoConnectionException ex)
             {
                 AlertMessageHeader = "Connection error";
                 DrugsCount = "Error";
                 IconLabel = "fas-exclamation-triangle";
-                AlertMessageBody = ((NoConnectionException)ex).Content;
+                AlertMessageBody = ex.Content;
                 ShowAlertMessages(true);
             }
-            catch (Exception ex) when (ex is ServiceAuthenticationException)
+            catch (ServiceAuthenticationException ex)
             {
                 AlertMessageHeader = "Unauthorized error";
                 DrugsCount = "Error";
                 IconLabel = "fas-exclamation-triangle";
-                AlertMessageBody = ((ServiceAuthenticationException)ex).Content;
+                AlertMessageBody = ex.Content;
                 ShowAlertMessages(true);
             }
             catch (Exception ex)

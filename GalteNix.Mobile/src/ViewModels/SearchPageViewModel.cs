@@ -130,28 +130,28 @@ namespace GalteNix.Mobile.ViewModels
                     IconLabel = "fas-pills";
                 }
             }
-            catch (Exception ex) when (ex is NotFoundException)
+            catch (NotFoundException ex)
             {
                 AlertMessageHeader = "No medicines found";
                 MedicinesCount = $"{Suggestions.Count} medicine(s) found";
                 IconLabel = "fas-pills";
-                AlertMessageBody = ((NotFoundException)ex).Content;
+                AlertMessageBody = ex.Content;
                 ShowAlertMessages(true);
             }
-            catch (Exception ex) when (ex is NoConnectionException)
+            catch (NoConnectionException ex)
             {
                 AlertMessageHeader = "Connection error";
                 MedicinesCount = "Error";
                 IconLabel = "fas-exclamation-triangle";
-                AlertMessageBody = ((NoConnectionException)ex).Content;
+                AlertMessageBody = ex.Content;
                 ShowAlertMessages(true);
             }
-            catch (Exception ex) when (ex is ServiceAuthenticationException)
+            catch (ServiceAuthenticationException ex)
             {
                 AlertMessageHeader = "Unauthorized error";
                 MedicinesCount = "Error";
                 IconLabel = "fas-exclamation-triangle";
-                AlertMessageBody = ((ServiceAuthenticationException)ex).Content;
+                AlertMessageBody = ex.Content;
                 ShowAlertMessages(true);
             }
             catch (Exception ex)
